@@ -377,12 +377,12 @@ public class CarWheelScript : MonoBehaviour {
 				// Past the limit the oldest quad's indices are removed and the fade window
 				// advances by one pair.
 				if(tireVerts.Count * 0.5f > Mathf.Max(ControlScript.tireMarkLength, 30)){
-					tireTris.Remove(0);
-					tireTris.Remove(0);
-					tireTris.Remove(0);
-					tireTris.Remove(0);
-					tireTris.Remove(0);
-					tireTris.Remove(0);
+					tireTris.RemoveAt(0);
+					tireTris.RemoveAt(0);
+					tireTris.RemoveAt(0);
+					tireTris.RemoveAt(0);
+					tireTris.RemoveAt(0);
+					tireTris.RemoveAt(0);
 					alphaLength = alphaLength + 2;
 				}
 			}

@@ -130,11 +130,11 @@ public class HUDScript : MonoBehaviour {
 	
 	private void OnGUI(){
 
-		GUI.Label (new Rect (F.NormalViewPos (new Vector2 (0.02f, 0.15f)).x, F.NormalViewPos (new Vector2 (0.02f, 0.15f)).y, 100, 100), "HUD Size");
+		GUI.Label (new Rect (ScreenPositionUtility.NormalViewPos (new Vector2 (0.02f, 0.15f)).x, ScreenPositionUtility.NormalViewPos (new Vector2 (0.02f, 0.15f)).y, 100, 100), "HUD Size");
 		
 		// The slider ranges over orthographic size 2 to 7. Because a larger size shows more of the
 		// world, it makes the HUD look smaller.
-		cam.orthographicSize = GUI.HorizontalSlider (new Rect (F.NormalViewPos (new Vector2 (0.02f, 0.2f)).x, F.NormalViewPos (new Vector2 (0.02f, 0.2f)).y, F.NormalViewPos (new Vector2 (0.1f, 0.01f)).x, 20f), cam.orthographicSize, 2f, 7f);
+		cam.orthographicSize = GUI.HorizontalSlider (new Rect (ScreenPositionUtility.NormalViewPos (new Vector2 (0.02f, 0.2f)).x, ScreenPositionUtility.NormalViewPos (new Vector2 (0.02f, 0.2f)).y, ScreenPositionUtility.NormalViewPos (new Vector2 (0.1f, 0.01f)).x, 20f), cam.orthographicSize, 2f, 7f);
 
 	}
 

@@ -100,7 +100,7 @@ public class StartPointDetails : MonoBehaviour {
 			transform.localPosition = Vector3.Lerp(transform.localPosition, new Vector3(1.5f, transform.localPosition.y, transform.localPosition.z), Time.deltaTime * 2.5f);
 			
 			// Buttons turn on once the panel passes x=0.2.
-			if(transform.localPosition.x < 0.2f) {
+			if(transform.localPosition.x > 0.2f) {
 				
 				EnableColliders();
 				

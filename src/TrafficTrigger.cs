@@ -15,8 +15,6 @@ public class TrafficTrigger : MonoBehaviour {
 
 		void OnTriggerEnter( Collider other ) {
 
-		// Entry checks the tag "AICar" but exit checks "AI", so only objects tagged "AI" are ever
-		// unassigned.
 		if(other.CompareTag("AICar")) {
 
 				trafficManager.AssignCar(other.transform);
@@ -26,7 +24,7 @@ public class TrafficTrigger : MonoBehaviour {
 
 		void OnTriggerExit( Collider other ) {
 
-		if(other.CompareTag("AI")) {
+		if(other.CompareTag("AICar")) {
 
 			trafficManager.UnassignCar(other.gameObject.GetInstanceID ());
 

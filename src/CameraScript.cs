@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// Follows the target from behind at distance, looking at it.
+/// </summary>
+public class CameraScript : MonoBehaviour {
+
+	public Transform target;
+	public float distance = 8f;
+	public float height = 3f;
+
+	// Public so ControlScript can re-run it after handing over a new target.
+	public void Start() {
+
+		Follow();
+
+	}
+
+	void Update() {
+
+		Follow();
+
+	}
+
+	void Follow() {
+
+		if(target) {
+
+			transform.position = target.position - target.forward * distance + Vector3.up * height;
+			transform.LookAt(target);
+
+		}
+
+	}
+
+}

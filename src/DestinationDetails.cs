@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// Mission success popup: the reward, the time bonus from the seconds left and their total.
+/// </summary>
+public class DestinationDetails : MonoBehaviour {
+
+	public tk2dTextMesh rewardText;
+	public tk2dTextMesh timeBonusText;
+	public tk2dTextMesh totalText;
+	// Shown for a scripted mission, which also earns its shop a star.
+	public Renderer starDisplay;
+
+	public void MissionSuccessDetails(int reward, int secondsLeft, bool scripted) {
+
+		rewardText.text = reward.ToString();
+		rewardText.Commit();
+		timeBonusText.text = secondsLeft.ToString();
+		timeBonusText.Commit();
+		totalText.text = (reward + secondsLeft).ToString();
+		totalText.Commit();
+
+		if(starDisplay) {
+
+			starDisplay.enabled = scripted;
+
+		}
+
+	}
+
+	public void DoAnimation() {
+
+		transform.localPosition = new Vector3(0f, transform.localPosition.y, transform.localPosition.z);
+
+	}
+
+	public void StopAnimation() {
+
+		transform.localPosition = new Vector3(-2000f, transform.localPosition.y, transform.localPosition.z);
+
+	}
+
+}

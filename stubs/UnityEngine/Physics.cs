@@ -1,0 +1,130 @@
+// Stand-in for the game engine's physics (UnityEngine), kept plain: bodies move by their velocity
+// under gravity and rest on ground colliders (flat surfaces through a collider's position, facing
+// its up); wheel colliders find the ground under them, hold the body up and push or brake it along
+// their steered forward. Trigger contacts are not computed: the host reports them (Host.Trigger).
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine {
+
+	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+	public class PhysicMaterial : Object {
+		public float bounciness;
+	}
+
+	public class Rigidbody : Component {
+		public Vector3 velocity, angularVelocity;
+		public float mass = 1;
+		public bool useGravity = true;
+
+		public void MovePosition(Vector3 position) => transform.position = position;
+		public void MoveRotation(Quaternion rotation) => transform.rotation = rotation;
+
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) {
+			switch (mode) {
+				case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
+				case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
+				case ForceMode.Impulse: velocity += force / mass; break;
+				default: velocity += force; break;
+			}
+		}
+	}
+
+	public class Collider : Component {
+		public bool enabled = true;
+		public bool isTrigger;
+		public PhysicMaterial material;
+
+		/// <summary>Casts against this collider's surface: the plane through its position facing its up, hit from above.</summary>
+		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) {
+			hit = new RaycastHit();
+			Vector3 n = transform.up;
+			float facing = Vector3.Dot(ray.direction, n);
+			if (facing >= 0) return false;
+			float t = Vector3.Dot(transform.position - ray.origin, n) / facing;
+			if (t < 0 || t > maxDistance) return false;
+			hit = new RaycastHit { point = ray.origin + ray.direction * t, normal = n, distance = t };
+			return true;
+		}
+	}
+
+	public class CapsuleCollider : Collider {
+		public float height = 2, radius = 0.5f;
+	}
+
+	public struct WheelHit {
+		public Vector3 point, normal;
+		public Collider collider;
+		public float sidewaysSlip, forwardSlip;
+	}
+
+	public class WheelCollider : Collider {
+		public float radius = 0.5f, suspensionDistance = 0.2f;
+		public float motorTorque, brakeTorque, steerAngle;
+		public float rpm { get; private set; }
+		public bool isGrounded { get; private set; }
+		WheelHit groundHit;
+
+		public bool GetGroundHit(out WheelHit hit) {
+			hit = groundHit;
+			return isGrounded;
+		}
+
+		internal void Step(Rigidbody body, float dt) {
+			isGrounded = false;
+			RaycastHit best = new RaycastHit();
+			Collider ground = null;
+			foreach (Collider g in Physics.Grounds())
+				if (g.Raycast(new Ray(transform.position, -transform.up), out RaycastHit h, suspensionDistance + radius) && (ground == null || h.distance < best.distance)) {
+					best = h;
+					ground = g;
+				}
+			if (ground == null || !enabled) return;
+			isGrounded = true;
+			Physics.Support(body, best.normal, radius - best.distance);
+			Vector3 forward = Quaternion.AngleAxis(steerAngle, transform.up) * transform.forward;
+			body.velocity += forward * (motorTorque / radius / body.mass * dt);
+			float along = Vector3.Dot(body.velocity, forward);
+			body.velocity -= forward * (Mathf.Sign(along) * Mathf.Min(Mathf.Abs(along), brakeTorque / radius / body.mass * dt));
+			along = Vector3.Dot(body.velocity, forward);
+			rpm = along / (2 * Mathf.PI * radius) * 60;
+			groundHit = new WheelHit { point = best.point, normal = best.normal, collider = ground, sidewaysSlip = Vector3.Dot(body.velocity, Vector3.Cross(best.normal, forward)) };
+		}
+	}
+
+	public static class Physics {
+		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+
+		/// <summary>Enabled solid plain colliders on active scene objects with no body of their own.</summary>
+		internal static List<Collider> Grounds() => Host.scene.Where(g => g.live && !g.GetComponentInParent<Rigidbody>())
+			.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.GetType() == typeof(Collider) && c.enabled && !c.isTrigger).ToList();
+
+		static Rigidbody GetComponentInParent<T>(this GameObject g) {
+			for (Transform t = g.transform; t != null; t = t.parent) if (t.GetComponent<Rigidbody>()) return t.GetComponent<Rigidbody>();
+			return null;
+		}
+
+		/// <summary>Lifts a body out of the ground by depth along the normal and stops it moving into it.</summary>
+		internal static void Support(Rigidbody body, Vector3 normal, float depth) {
+			if (depth <= 0) return;
+			body.transform.position += normal * depth;
+			float into = Vector3.Dot(body.velocity, normal);
+			if (into < 0) body.velocity -= normal * into;
+		}
+
+		internal static void Step(float dt) {
+			foreach (Rigidbody body in Host.scene.Where(g => g.live).Select(g => g.GetComponent<Rigidbody>()).Where(b => b).ToList()) {
+				if (body.useGravity) body.velocity += gravity * dt;
+				body.transform.position += body.velocity * dt;
+				float turn = body.angularVelocity.magnitude * dt * Mathf.Rad2Deg;
+				if (turn > 0) body.transform.rotation = Quaternion.AngleAxis(turn, body.angularVelocity) * body.transform.rotation;
+				foreach (WheelCollider w in body.GetComponentsInChildren<WheelCollider>()) w.Step(body, dt);
+				foreach (Collider g in Grounds()) {
+					float height = Vector3.Dot(body.transform.position - g.transform.position, g.transform.up);
+					if (height > -1) Support(body, g.transform.up, -height);
+				}
+			}
+		}
+	}
+}
