@@ -17,9 +17,9 @@ public static class Program {
 		Host.LoadScene("Splash");
 		Host.Step();
 		Splash();
-		Host.Seconds(6.1f);
+		while (Host.loadedLevel == "Splash") Host.Step();
+		Say("the Loading scene opens after the splash screens");
 		Host.Step(2);
-		Say("scene loaded after the splash screens");
 		Menu();
 
 		// The menu's play button is not among these scripts; the host opens the Game scene for it.

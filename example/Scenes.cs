@@ -148,7 +148,7 @@ public static class Scenes {
 		cs.hudBoostMaterials = new[] { new Material(), new Material() };
 		cs.tireMarkObject = tireMark;
 		cs.PausePopup = Obj("Pause Popup").transform;
-		cs.resetCarSpr = Obj("Reset Car Button");
+		cs.resetCarSpr = Sprite("Reset Car Button", null, 0, 0, "Reset").gameObject;
 		cs.gameManager = gm;
 		gm.controlScript = cs;
 

@@ -186,6 +186,32 @@ public class DrivingTests {
 	}
 
 	[Fact]
+	public void LandedStuntsPayScoreAndBoostAndCrashesLoseThem() {
+		Play.Start("Game", ("tutorial", 1));
+		VehicleParent car = Play.Vehicle;
+		Play.Hold("Turbo empty.png", 1);
+		float drained = car.boost, score = car.score;
+		int chain = car.boostChain;
+		car.rigidbody.velocity = car.transform.right * 15;
+		Host.Seconds(0.3f);
+		Assert.True(car.drifting);
+		Assert.True(car.tempScore > 0);
+		Host.Seconds(2);
+		Assert.False(car.drifting);
+		Assert.Equal(chain + 1, car.boostChain);
+		Assert.True(car.score > score);
+		Assert.True(car.boost > drained);
+		Assert.Equal("x" + car.boostChain, Play.Hud("Chain"));
+
+		car.rigidbody.velocity = Vector3.up * 10;
+		Host.Seconds(0.5f);
+		car.transform.rotation = Quaternion.Euler(0, 0, 180);
+		Host.Seconds(0.5f);
+		Assert.Equal(0, car.boostChain);
+		Assert.Equal(0f, car.tempScore);
+	}
+
+	[Fact]
 	public void WheelsSteerSuspendAndSoundTheLanding() {
 		Play.Start("Game", ("tutorial", 1));
 		CarWheelScript front = Play.Vehicle.wheels[0];

@@ -27,7 +27,7 @@ namespace UnityEngine {
 			return an || bn ? an && bn : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public override bool Equals(object o) => o is Object other ? this == other : o == null && !this;
+		public override bool Equals(object o) => ReferenceEquals(this, o) || (o == null && !this);
 		public override int GetHashCode() => id;
 
 		public static Object Instantiate(Object original) {
