@@ -45,7 +45,7 @@ public class MenuTests {
 		Assert.True(CryptoPlayerPrefs.HasKey("TotalScore"));
 		ResetValues reset = Play.Find<ResetValues>("ResetValues");
 		reset.doReset = true;
-		Object.Instantiate(reset.gameObject);
+		Object.Instantiate(reset.gameObject, Vector3.zero, Quaternion.identity);
 		Assert.False(CryptoPlayerPrefs.HasKey("TotalScore"));
 		Assert.False(CryptoPlayerPrefs.HasKey("StageLock0"));
 	}

@@ -68,7 +68,7 @@ public class TrafficAndUtilityTests {
 		cam.AddComponent<Camera>();
 		cam.transform.rotation = Quaternion.Euler(0, 90, 0);
 		GameObject body = new GameObject("Body");
-		body.AddComponent<Rigidbody>().useGravity = false;
+		body.AddComponent<Rigidbody>();
 		body.AddComponent<TestClass>();
 		Host.Step(30);
 		Assert.Equal(20f, body.rigidbody.velocity.x, 3);

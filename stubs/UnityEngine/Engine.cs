@@ -16,7 +16,7 @@ namespace UnityEngine {
 		public static int width = 1920, height = 1080;
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { None, Escape }
 
 	public static class Input {
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();

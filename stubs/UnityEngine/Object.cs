@@ -30,11 +30,6 @@ namespace UnityEngine {
 		public override bool Equals(object o) => ReferenceEquals(this, o) || (o == null && !this);
 		public override int GetHashCode() => id;
 
-		public static Object Instantiate(Object original) {
-			GameObject source = original is Component c ? c.gameObject : (GameObject)original;
-			return Cloner.Clone(source, original, source.transform.position, source.transform.rotation);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			GameObject source = original is Component c ? c.gameObject : (GameObject)original;
 			return Cloner.Clone(source, original, position, rotation);

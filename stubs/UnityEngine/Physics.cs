@@ -16,7 +16,6 @@ namespace UnityEngine {
 	public class Rigidbody : Component {
 		public Vector3 velocity, angularVelocity;
 		public float mass = 1;
-		public bool useGravity = true;
 
 		public void MovePosition(Vector3 position) => transform.position = position;
 		public void MoveRotation(Quaternion rotation) => transform.rotation = rotation;
@@ -56,7 +55,7 @@ namespace UnityEngine {
 	public struct WheelHit {
 		public Vector3 point, normal;
 		public Collider collider;
-		public float sidewaysSlip, forwardSlip;
+		public float sidewaysSlip;
 	}
 
 	public class WheelCollider : Collider {
@@ -71,11 +70,11 @@ namespace UnityEngine {
 			return isGrounded;
 		}
 
-		internal void Step(Rigidbody body, float dt) {
+		internal void Step(Rigidbody body, float dt, List<Collider> grounds) {
 			isGrounded = false;
 			RaycastHit best = new RaycastHit();
 			Collider ground = null;
-			foreach (Collider g in Physics.Grounds())
+			foreach (Collider g in grounds)
 				if (g.Raycast(new Ray(transform.position, -transform.up), out RaycastHit h, suspensionDistance + radius) && (ground == null || h.distance < best.distance)) {
 					best = h;
 					ground = g;
@@ -97,13 +96,10 @@ namespace UnityEngine {
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
 		/// <summary>Enabled solid plain colliders on active scene objects with no body of their own.</summary>
-		internal static List<Collider> Grounds() => Host.scene.Where(g => g.live && !g.GetComponentInParent<Rigidbody>())
+		static List<Collider> Grounds() => Host.scene.Where(g => g.live && !HasBody(g.transform))
 			.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.GetType() == typeof(Collider) && c.enabled && !c.isTrigger).ToList();
 
-		static Rigidbody GetComponentInParent<T>(this GameObject g) {
-			for (Transform t = g.transform; t != null; t = t.parent) if (t.GetComponent<Rigidbody>()) return t.GetComponent<Rigidbody>();
-			return null;
-		}
+		static bool HasBody(Transform t) => t != null && (t.GetComponent<Rigidbody>() || HasBody(t.parent));
 
 		/// <summary>Lifts a body out of the ground by depth along the normal and stops it moving into it.</summary>
 		internal static void Support(Rigidbody body, Vector3 normal, float depth) {
@@ -114,13 +110,14 @@ namespace UnityEngine {
 		}
 
 		internal static void Step(float dt) {
+			List<Collider> grounds = Grounds();
 			foreach (Rigidbody body in Host.scene.Where(g => g.live).Select(g => g.GetComponent<Rigidbody>()).Where(b => b).ToList()) {
-				if (body.useGravity) body.velocity += gravity * dt;
+				body.velocity += gravity * dt;
 				body.transform.position += body.velocity * dt;
 				float turn = body.angularVelocity.magnitude * dt * Mathf.Rad2Deg;
 				if (turn > 0) body.transform.rotation = Quaternion.AngleAxis(turn, body.angularVelocity) * body.transform.rotation;
-				foreach (WheelCollider w in body.GetComponentsInChildren<WheelCollider>()) w.Step(body, dt);
-				foreach (Collider g in Grounds()) {
+				foreach (WheelCollider w in body.GetComponentsInChildren<WheelCollider>()) w.Step(body, dt, grounds);
+				foreach (Collider g in grounds) {
 					float height = Vector3.Dot(body.transform.position - g.transform.position, g.transform.up);
 					if (height > -1) Support(body, g.transform.up, -height);
 				}
