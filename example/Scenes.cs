@@ -128,7 +128,6 @@ public static class Scenes {
 		details.rewardText = Add<tk2dTextMesh>("Reward Amount", success.transform);
 		details.timeBonusText = Add<tk2dTextMesh>("Time Bonus", success.transform);
 		details.totalText = Add<tk2dTextMesh>("Total", success.transform);
-		details.starDisplay = Add<MeshRenderer>("Star", success.transform);
 		gm.missionSuccessPopup = success.transform;
 		gm.missionFailedPopup = Obj("Mission Failed Popup", null, -2000, 0, 0).AddComponent<DestinationFail>().transform;
 

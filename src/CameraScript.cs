@@ -7,7 +7,6 @@ public class CameraScript : MonoBehaviour {
 
 	public Transform target;
 	public float distance = 8f;
-	public float height = 3f;
 
 	// Public so ControlScript can re-run it after handing over a new target.
 	public void Start() {
@@ -26,7 +25,7 @@ public class CameraScript : MonoBehaviour {
 
 		if(target) {
 
-			transform.position = target.position - target.forward * distance + Vector3.up * height;
+			transform.position = target.position - target.forward * distance;
 			transform.LookAt(target);
 
 		}

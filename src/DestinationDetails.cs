@@ -8,8 +8,6 @@ public class DestinationDetails : MonoBehaviour {
 	public tk2dTextMesh rewardText;
 	public tk2dTextMesh timeBonusText;
 	public tk2dTextMesh totalText;
-	// Shown for a scripted mission, which also earns its shop a star.
-	public Renderer starDisplay;
 
 	public void MissionSuccessDetails(int reward, int secondsLeft, bool scripted) {
 
@@ -19,12 +17,6 @@ public class DestinationDetails : MonoBehaviour {
 		timeBonusText.Commit();
 		totalText.text = (reward + secondsLeft).ToString();
 		totalText.Commit();
-
-		if(starDisplay) {
-
-			starDisplay.enabled = scripted;
-
-		}
 
 	}
 

@@ -20,7 +20,7 @@ public class DrivingTests {
 		Assert.True(AudioListener.pause);
 		Host.Step(10);
 		Camera cam = Play.Find<Camera>("Main Camera");
-		Assert.Equal(8f, (cam.transform.position - Vector3.up * 3 - car.transform.position).magnitude, 2);
+		Assert.Equal(8f, (cam.transform.position - car.transform.position).magnitude, 2);
 	}
 
 	[Fact]

@@ -76,6 +76,7 @@ public class MissionTests {
 		Assert.Equal(0f, X("Mission Success Popup"));
 		Assert.Equal(reward.ToString(), Play.Find<tk2dTextMesh>("Reward Amount").text);
 		Assert.Equal(left.ToString(), Play.Find<tk2dTextMesh>("Time Bonus").text);
+		Assert.Equal((reward + left).ToString(), Play.Find<tk2dTextMesh>("Total").text);
 		Assert.Equal((reward + left).ToString(), gm.Score.text);
 		Assert.Equal(7 + reward + left, CryptoPlayerPrefs.GetInt("TotalScore"));
 		Assert.Equal("Success", Play.Clip);
