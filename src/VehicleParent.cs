@@ -100,27 +100,21 @@ public class VehicleParent : MonoBehaviour {
 		sideSpeed = localVel.x;
 		velMag = rigidbody.velocity.magnitude;
 
-		bool wasGrounded = oneGrounded;
-		int grounded = 0;
-		float sideGrip = 0;
-		foreach(CarWheelScript wheel in wheels){
-			if(wheel.wheelCol.isGrounded){
-				grounded++;
-				sideGrip += wheel.wheelCol.GetComponent<CarWheelColScript>().sideGrip / wheels.Length;
-			}
-		}
-		allGrounded = grounded == wheels.Length;
-		oneGrounded = grounded > 0;
-		crashing = Vector3.Dot(norm.up, Vector3.up) < 0.3f;
-
 		// Braking slows the car while it rolls forward; from a stop the same input backs it up.
 		float braking = Mathf.Max(ControlScript.brakeAxisStatic, -accelConstant);
 		bool reversing = braking > 0 && forwardSpeed < 0.5f;
 		drive = reversing ? -braking * maxDrive * 0.5f : Mathf.Max(0, accelConstant) * maxDrive;
 		float brakeTorque = reversing ? 0 : braking * 100f * brake;
 
+		bool wasGrounded = oneGrounded;
+		int grounded = 0;
+		float sideGrip = 0;
 		foreach(CarWheelScript wheel in wheels){
 			CarWheelColScript colScript = wheel.wheelCol.GetComponent<CarWheelColScript>();
+			if(wheel.wheelCol.isGrounded){
+				grounded++;
+				sideGrip += colScript.sideGrip / wheels.Length;
+			}
 			wheel.wheelCol.motorTorque = colScript.driven ? drive * colScript.grip : 0;
 			wheel.wheelCol.brakeTorque = ebrakeButton && colScript.ebrake ? 200f * brake : brakeTorque;
 			// Only the front wheels steer.
@@ -128,6 +122,9 @@ public class VehicleParent : MonoBehaviour {
 				wheel.wheelCol.steerAngle = ControlScript.steerAxisStatic * maxSteer;
 			}
 		}
+		allGrounded = grounded == wheels.Length;
+		oneGrounded = grounded > 0;
+		crashing = Vector3.Dot(norm.up, Vector3.up) < 0.3f;
 
 		// The tyres hold the car against sliding sideways, less so on the handbrake.
 		if(oneGrounded){
