@@ -40,11 +40,12 @@ public class TrafficAndUtilityTests {
 	public void MeshMergerJoinsChildMeshesIntoOneSkinnedMesh() {
 		Host.Reset();
 		GameObject root = new GameObject("Merged");
-		root.AddComponent<MeshRenderer>();
+		Material first = null;
 		for (int i = 0; i < 2; i++) {
 			GameObject part = new GameObject("Part " + i);
 			part.transform.parent = root.transform;
 			part.AddComponent<MeshRenderer>().material = new Material();
+			first = first ?? part.renderer.material;
 			Mesh mesh = part.AddComponent<MeshFilter>().mesh;
 			mesh.vertices = new[] { Vector3.zero, Vector3.up, Vector3.right * (i + 1) };
 			mesh.normals = new[] { Vector3.up, Vector3.up, Vector3.up };
@@ -57,6 +58,7 @@ public class TrafficAndUtilityTests {
 		Assert.Equal(6, skinned.sharedMesh.vertices.Length);
 		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, skinned.sharedMesh.triangles);
 		Assert.Equal(2, skinned.bones.Length);
+		Assert.Same(first, skinned.material);
 		Assert.Equal(1, skinned.sharedMesh.boneWeights[4].boneIndex0);
 		Assert.All(merger.meshFilters, f => Assert.False(f.GetComponent<MeshRenderer>().enabled));
 	}
