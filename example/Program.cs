@@ -65,6 +65,11 @@ public static class Program {
 		UI.Touch("Gass.png", true);
 		Host.Seconds(2);
 		Say($"gas held 2 s: speed {Hud("Speedometer")} km/h, gear {Hud("Gear")}, rpm meter cutoff {GameObject.Find("Rpm Meter").GetComponent<Renderer>().material.GetFloat("_Cutoff"):0.00}");
+		float heading = car.transform.eulerAngles.y;
+		UI.Touch("Left.png", true);
+		Host.Seconds(1);
+		UI.Touch("Left.png", false);
+		Say($"left held 1 s: heading from {heading:0} to {car.transform.eulerAngles.y:0} degrees");
 		UI.Touch("Turbo empty.png", true);
 		Host.Seconds(1);
 		Say($"nitrous held 1 s: speed {Hud("Speedometer")} km/h, boost bar {((UIProgressBar)UI.Find("Turbo full.png")).value:0.00}");
@@ -74,6 +79,12 @@ public static class Program {
 		Host.Seconds(1);
 		UI.Touch("Breack.png", false);
 		Say($"braked: speed {Hud("Speedometer")} km/h, gear {Hud("Gear")}; {Hud("Total Score")}");
+		UI.Touch("Right.png", true);
+		UI.Touch("EBreack.png", true);
+		Host.Seconds(1.5f);
+		UI.Touch("EBreack.png", false);
+		UI.Touch("Right.png", false);
+		Say($"right with the handbrake 1.5 s: stunt \"{Hud("Stunt")}\"");
 	}
 
 	static void Enter(string trigger) {

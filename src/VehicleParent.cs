@@ -87,6 +87,11 @@ public class VehicleParent : MonoBehaviour {
 
 	private float takeOffHeight;
 
+	void Start() {
+		// A car that starts in the air, as at spawn, measures its jump from where it started.
+		takeOffHeight = transform.position.y;
+	}
+
 	void FixedUpdate() {
 		float dt = Time.fixedDeltaTime;
 		spawnTime += ControlScript.fixedDelta;
@@ -108,15 +113,16 @@ public class VehicleParent : MonoBehaviour {
 
 		bool wasGrounded = oneGrounded;
 		int grounded = 0;
-		float sideGrip = 0;
 		foreach(CarWheelScript wheel in wheels){
 			CarWheelColScript colScript = wheel.wheelCol.GetComponent<CarWheelColScript>();
 			if(wheel.wheelCol.isGrounded){
 				grounded++;
-				sideGrip += colScript.sideGrip / wheels.Length;
 			}
 			wheel.wheelCol.motorTorque = colScript.driven ? drive * colScript.grip : 0;
-			wheel.wheelCol.brakeTorque = ebrakeButton && colScript.ebrake ? 200f * brake : brakeTorque;
+			// The handbrake locks its wheels, and a locked tyre lets go of most of its sideways grip.
+			bool locked = ebrakeButton && colScript.ebrake;
+			wheel.wheelCol.brakeTorque = locked ? 200f * brake : brakeTorque;
+			wheel.wheelCol.sidewaysFriction = new WheelFrictionCurve { stiffness = colScript.sideGrip * (locked ? 0.25f : 1f) };
 			// Only the front wheels steer.
 			if(norm.InverseTransformPoint(wheel.wheelCol.transform.position).z > 0){
 				wheel.wheelCol.steerAngle = ControlScript.steerAxisStatic * maxSteer;
@@ -125,11 +131,6 @@ public class VehicleParent : MonoBehaviour {
 		allGrounded = grounded == wheels.Length;
 		oneGrounded = grounded > 0;
 		crashing = Vector3.Dot(norm.up, Vector3.up) < 0.3f;
-
-		// The tyres hold the car against sliding sideways, less so on the handbrake.
-		if(oneGrounded){
-			rigidbody.velocity -= norm.right * sideSpeed * Mathf.Clamp01(sideGrip * dt * (ebrakeButton ? 0.5f : 2f));
-		}
 
 		boosting = ControlScript.boostBtn && boost > 0 && ignition;
 		if(boosting){

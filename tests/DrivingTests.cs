@@ -48,14 +48,22 @@ public class DrivingTests {
 		Play.Hold("Breack.png", 0.3f);
 		Assert.True(car.forwardSpeed < speed - 1);
 
+		// Steering turns the heading and the direction of travel that way.
+		Vector3 right = car.transform.right;
 		UI.Touch("Left.png", true);
-		Host.Step(2);
+		Host.Seconds(1);
 		Assert.All(FrontWheels(), w => Assert.True(w.steerAngle < 0));
+		Assert.True(Vector3.Dot(car.transform.forward, right) < -0.1f);
+		Assert.True(Vector3.Dot(car.rigidbody.velocity.normalized, right) < -0.1f);
 		UI.Touch("Left.png", false);
+		right = car.transform.right;
 		UI.Touch("Right.png", true);
-		Host.Step(2);
+		Host.Seconds(1);
 		Assert.All(FrontWheels(), w => Assert.True(w.steerAngle > 0));
+		Assert.True(Vector3.Dot(car.transform.forward, right) > 0.1f);
+		Assert.True(Vector3.Dot(car.rigidbody.velocity.normalized, right) > 0.1f);
 		UI.Touch("Right.png", false);
+		Assert.False(car.drifting);
 
 		Play.Start("Game", ("tutorial", 1));
 		UI.Touch("Turbo empty.png", true);
@@ -87,6 +95,7 @@ public class DrivingTests {
 		Assert.All(FrontWheels(), w => Assert.True(w.steerAngle < 0));
 		Host.SetAxis("Accel", 0);
 		Host.SetAxis("Brake", 1);
+		Host.SetButton("Boost", false);
 		float speed = Play.Vehicle.forwardSpeed;
 		Host.Seconds(0.3f);
 		Assert.True(Play.Vehicle.forwardSpeed < speed - 1);
@@ -169,12 +178,15 @@ public class DrivingTests {
 
 	[Fact]
 	public void HudNamesJumpsDriftsAndCrashes() {
-		Play.Start("Game");
+		Play.Start("Game", ("tutorial", 1));
 		Rigidbody body = Play.Car.rigidbody;
-		Host.Seconds(0.5f);
-		body.velocity = Play.Car.transform.right * 15;
-		Host.Seconds(0.5f);
+		Host.Seconds(1.5f);
+		// The settle at spawn is no jump.
+		Assert.Equal("Jump: 0 m", Play.Hud("Stunt"));
+		Play.Hold("Gass.png", 2.5f);
+		Play.HandbrakeTurn(1.5f);
 		Assert.Matches(@"^Drift: \d+ m$", Play.Hud("Stunt"));
+		Assert.True(Play.Vehicle.driftDist > 1);
 
 		body.velocity = Play.Car.transform.forward * 10 + Vector3.up * 10;
 		Host.Seconds(1);
@@ -189,11 +201,12 @@ public class DrivingTests {
 	public void LandedStuntsPayScoreAndBoostAndCrashesLoseThem() {
 		Play.Start("Game", ("tutorial", 1));
 		VehicleParent car = Play.Vehicle;
+		UI.Touch("Gass.png", true);
 		Play.Hold("Turbo empty.png", 1);
+		UI.Touch("Gass.png", false);
 		float drained = car.boost, score = car.score;
 		int chain = car.boostChain;
-		car.rigidbody.velocity = car.transform.right * 15;
-		Host.Seconds(0.3f);
+		Play.HandbrakeTurn(1);
 		Assert.True(car.drifting);
 		Assert.True(car.tempScore > 0);
 		Host.Seconds(2);

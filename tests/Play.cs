@@ -39,4 +39,11 @@ static class Play {
 		Host.Seconds(seconds);
 		UI.Touch(button, false);
 	}
+
+	/// <summary>A handbrake turn: Right and EBrake held together.</summary>
+	public static void HandbrakeTurn(float seconds) {
+		UI.Touch("Right.png", true);
+		Hold("EBreack.png", seconds);
+		UI.Touch("Right.png", false);
+	}
 }

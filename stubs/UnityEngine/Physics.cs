@@ -1,7 +1,8 @@
 // Stand-in for the game engine's physics (UnityEngine), kept plain: bodies move by their velocity
 // under gravity and rest on ground colliders (flat surfaces through a collider's position, facing
-// its up); wheel colliders find the ground under them, hold the body up and push or brake it along
-// their steered forward. Trigger contacts are not computed: the host reports them (Host.Trigger).
+// its up); wheel colliders find the ground under them, hold the body up, push or brake it along
+// their steered forward and grip it sideways, which turns it with a steered wheel. Trigger contacts
+// are not computed: the host reports them (Host.Trigger).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -52,6 +53,10 @@ namespace UnityEngine {
 		public float height = 2, radius = 0.5f;
 	}
 
+	public struct WheelFrictionCurve {
+		public float stiffness;
+	}
+
 	public struct WheelHit {
 		public Vector3 point, normal;
 		public Collider collider;
@@ -61,6 +66,7 @@ namespace UnityEngine {
 	public class WheelCollider : Collider {
 		public float radius = 0.5f, suspensionDistance = 0.2f;
 		public float motorTorque, brakeTorque, steerAngle;
+		public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { stiffness = 1 };
 		public float rpm { get; private set; }
 		public bool isGrounded { get; private set; }
 		WheelHit groundHit;
@@ -70,7 +76,7 @@ namespace UnityEngine {
 			return isGrounded;
 		}
 
-		internal void Step(Rigidbody body, float dt, List<Collider> grounds) {
+		internal void Step(Rigidbody body, float dt, List<Collider> grounds, int wheelCount) {
 			isGrounded = false;
 			RaycastHit best = new RaycastHit();
 			Collider ground = null;
@@ -84,11 +90,24 @@ namespace UnityEngine {
 			Physics.Support(body, best.normal, radius - best.distance);
 			Vector3 forward = Quaternion.AngleAxis(steerAngle, transform.up) * transform.forward;
 			body.velocity += forward * (motorTorque / radius / body.mass * dt);
+			// The tyre's friction, its share of the body's weight, bounds how hard it brakes and grips.
+			float weight = body.mass * Physics.gravity.magnitude / wheelCount;
 			float along = Vector3.Dot(body.velocity, forward);
-			body.velocity -= forward * (Mathf.Sign(along) * Mathf.Min(Mathf.Abs(along), brakeTorque / radius / body.mass * dt));
+			body.velocity -= forward * (Mathf.Sign(along) * Mathf.Min(Mathf.Abs(along), Mathf.Min(brakeTorque / radius, weight) / body.mass * dt));
 			along = Vector3.Dot(body.velocity, forward);
 			rpm = along / (2 * Mathf.PI * radius) * 60;
-			groundHit = new WheelHit { point = best.point, normal = best.normal, collider = ground, sidewaysSlip = Vector3.Dot(body.velocity, Vector3.Cross(best.normal, forward)) };
+			// Sideways grip: an impulse at the contact point stops its sliding across the wheel, as far as
+			// that friction times the stiffness allows. Off the body's centre it also turns the body about
+			// the ground's normal, the body's mass taken as spread over its wheels.
+			Vector3 side = Vector3.Cross(best.normal, forward), r = best.point - body.transform.position;
+			r -= best.normal * Vector3.Dot(r, best.normal);
+			float inertia = body.mass * Mathf.Max(0.01f, Vector3.Dot(r, r)), arm = Vector3.Dot(Vector3.Cross(r, side), best.normal);
+			float slide = Vector3.Dot(body.velocity + Vector3.Cross(body.angularVelocity, r), side);
+			float limit = sidewaysFriction.stiffness * weight * dt;
+			float impulse = Mathf.Clamp(-slide / (1 / body.mass + arm * arm / inertia), -limit, limit);
+			body.velocity += side * (impulse / body.mass);
+			body.angularVelocity += best.normal * (impulse * arm / inertia);
+			groundHit = new WheelHit { point = best.point, normal = best.normal, collider = ground, sidewaysSlip = Vector3.Dot(body.velocity + Vector3.Cross(body.angularVelocity, r), side) };
 		}
 	}
 
@@ -116,7 +135,8 @@ namespace UnityEngine {
 				body.transform.position += body.velocity * dt;
 				float turn = body.angularVelocity.magnitude * dt * Mathf.Rad2Deg;
 				if (turn > 0) body.transform.rotation = Quaternion.AngleAxis(turn, body.angularVelocity) * body.transform.rotation;
-				foreach (WheelCollider w in body.GetComponentsInChildren<WheelCollider>()) w.Step(body, dt, grounds);
+				WheelCollider[] wheels = body.GetComponentsInChildren<WheelCollider>();
+				foreach (WheelCollider w in wheels) w.Step(body, dt, grounds, wheels.Length);
 				foreach (Collider g in grounds) {
 					float height = Vector3.Dot(body.transform.position - g.transform.position, g.transform.up);
 					if (height > -1) Support(body, g.transform.up, -height);
