@@ -69,7 +69,7 @@ public class CarBuyButton : MonoBehaviour {
         readyBuy = true;
         // Restarts the timeout window from this press.
         buyPressedtime = 0;
-        buttonLock.enabled = true;
+        buttonLock.enabled = false;
         buyNowText.enabled = true;
         coins.enabled = false;
         price.renderer.enabled = false;

@@ -75,8 +75,10 @@ public class CarWheelScript : MonoBehaviour {
 		steerDelta = transform.parent.localEulerAngles.y - transform.localEulerAngles.y;
 		wheelScript = wheelCol.GetComponent<CarWheelColScript>();
 		carScript = car.GetComponent<VehicleParent>();
-		wideColWheelEnhance = wheelScript.wideCol.GetComponent<WheelEnhance>();
-		vertColWheelEnhance = wheelScript.vertCol.GetComponent<WheelEnhance>();
+		if(wheelScript.wideCol && wheelScript.vertCol){
+			wideColWheelEnhance = wheelScript.wideCol.GetComponent<WheelEnhance>();
+			vertColWheelEnhance = wheelScript.vertCol.GetComponent<WheelEnhance>();
+		}
 	}
 	
 	void Start () {

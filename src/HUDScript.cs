@@ -170,10 +170,6 @@ public class HUDScript : MonoBehaviour {
 				stunting = true;
 			}
 
-			// This overrides the false set in the branch above, so the text still updates during
-			// that frame.
-			stunting = true;
-
 			stuntTimer = 100f;
 
 		}else if(!targetScript.oneGrounded && !targetScript.crashing){

@@ -128,6 +128,11 @@ public class MeshMerger : MonoBehaviour {
 		mesh.bindposes = bindPoses;
 		
 		
+		// An object holds one renderer only, so a MeshRenderer on this object gives way to the
+		// skinned one; its mesh is already part of the merged mesh.
+		MeshRenderer own = GetComponent(typeof(MeshRenderer)) as MeshRenderer;
+		if(own)
+			DestroyImmediate(own);
 		SkinnedMeshRenderer smr = gameObject.AddComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
 		smr.sharedMesh = mesh;
 		smr.bones = bones;    

@@ -15,6 +15,7 @@ public class StartPointDetails : MonoBehaviour {
 	public tk2dTextMesh missionReward;
 	
 	private bool startAnimation = false;
+	private bool hideStarted = false;
 	
 	public Collider[] buttonColliders;
 	
@@ -67,6 +68,9 @@ public class StartPointDetails : MonoBehaviour {
 	public void StopAnimation() {
 		
 		startAnimation = false;
+		// A hide still waiting from an earlier show is cancelled, so it cannot hide the next one.
+		StopAllCoroutines();
+		hideStarted = false;
 		transform.localPosition = new Vector3(-2000f, transform.localPosition.y, transform.localPosition.z);
 		restaurantNames.transform.localPosition = new Vector3(-2000f, restaurantNames.transform.localPosition.y, restaurantNames.transform.localPosition.z);		
 		DisableColliders();
@@ -106,10 +110,10 @@ public class StartPointDetails : MonoBehaviour {
 				
 			}
 			
-			// Stays true for the whole slide, so a new HidePopup coroutine starts every frame;
-			// each calls StopAnimation 3 seconds after it started.
-			if(transform.localPosition.x < 1.5f) {
+			// One HidePopup per show; it calls StopAnimation 3 seconds after the slide began.
+			if(transform.localPosition.x < 1.5f && !hideStarted) {
 				
+				hideStarted = true;
 				StartCoroutine(HidePopup());
 				
 			}	

@@ -61,6 +61,14 @@ public class MissionTests {
 		Assert.Equal(-2000f, popup.transform.localPosition.x);
 		Assert.Equal(1f, popup.restaurantNames.color.a, 3);
 		Assert.Equal(1f, popup.restaurantNames.scale.x, 3);
+
+		Play.Manager.ShowMissionPopup(1);
+		Host.Seconds(1);
+		Play.Manager.ShowMissionPopup(1);
+		Host.Seconds(2.5f);
+		Assert.True(popup.transform.localPosition.x > 0.2f);
+		Host.Seconds(0.6f);
+		Assert.Equal(-2000f, popup.transform.localPosition.x);
 	}
 
 	[Fact]

@@ -42,8 +42,8 @@ public class TrafficAndUtilityTests {
 		GameObject root = new GameObject("Merged");
 		Material first = null;
 		for (int i = 0; i < 2; i++) {
-			GameObject part = new GameObject("Part " + i);
-			part.transform.parent = root.transform;
+			GameObject part = i == 0 ? root : new GameObject("Part " + i);
+			if (i > 0) part.transform.parent = root.transform;
 			part.AddComponent<MeshRenderer>().material = new Material();
 			first = first ?? part.renderer.material;
 			Mesh mesh = part.AddComponent<MeshFilter>().mesh;
@@ -60,7 +60,7 @@ public class TrafficAndUtilityTests {
 		Assert.Equal(2, skinned.bones.Length);
 		Assert.Same(first, skinned.material);
 		Assert.Equal(1, skinned.sharedMesh.boneWeights[4].boneIndex0);
-		Assert.All(merger.meshFilters, f => Assert.False(f.GetComponent<MeshRenderer>().enabled));
+		Assert.All(merger.meshFilters, f => Assert.False(f.GetComponent<MeshRenderer>() is { enabled: true }));
 	}
 
 	[Fact]

@@ -38,6 +38,10 @@ namespace UnityEngine {
 		public static void Destroy(Object obj) {
 			if (obj) Host.destroyQueue.Add(obj);
 		}
+
+		public static void DestroyImmediate(Object obj) {
+			if (obj) Host.Kill(obj);
+		}
 	}
 
 	public sealed class GameObject : Object {
@@ -85,6 +89,8 @@ namespace UnityEngine {
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
 		public Component AddComponent(Type type) {
+			// An object holds one renderer only: a second one is refused.
+			if (typeof(Renderer).IsAssignableFrom(type) && GetComponent(typeof(Renderer))) return null;
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
 			Cloner.SerializerDefaults(c);
@@ -169,6 +175,8 @@ namespace UnityEngine {
 			return new Coroutine();
 		}
 
+		public void StopAllCoroutines() => routines.Clear();
+
 		/// <summary>Runs the body to its next yield and records what it waits for; false when it ends.</summary>
 		internal static bool Advance(Routine r) {
 			if (!r.body.MoveNext()) return false;
@@ -183,6 +191,7 @@ namespace UnityEngine {
 		internal void StepRoutines() {
 			foreach (Routine r in routines.ToArray()) {
 				if (!go.live || dead) return;
+				if (!routines.Contains(r)) continue;
 				if (Time.frameCount < r.frame || Time.time < r.until || (r.op != null && !r.op.isDone)) continue;
 				if (!Advance(r)) routines.Remove(r);
 			}
