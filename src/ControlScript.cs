@@ -133,20 +133,20 @@ public class ControlScript : MonoBehaviour
 
 	public void  Start ()
 	{
-		int GetChk=0;
+		int soundSetting=0;
 		// With no saved value, Sound defaults to 1 and is stored. A stored 1 pauses the
 		// AudioListener and any other value unpauses it.
 		if(CryptoPlayerPrefs.HasKey("Sound"))
 		{
-			GetChk = CryptoPlayerPrefs.GetInt("Sound");
+			soundSetting = CryptoPlayerPrefs.GetInt("Sound");
 		}
 		else
 		{
-			GetChk =1;
-			CryptoPlayerPrefs.SetInt("Sound",GetChk);
+			soundSetting =1;
+			CryptoPlayerPrefs.SetInt("Sound",soundSetting);
 		}
 		
-		if(GetChk==1)
+		if(soundSetting==1)
 		{
 			AudioListener.pause = true;
 		}else{
@@ -201,23 +201,23 @@ public class ControlScript : MonoBehaviour
 		
 		// Pressing brake also drives accel to -1 and drops boost. Releasing zeroes brake and accel
 		// together.
-		UIContinuousButton BreakButton = UIContinuousButton.create("Breack.png", "Breack.png");
-        BreakButton.allowTouchBeganWhenMovedOver = true;
-        BreakButton.highlightedTouchOffsets = new UIEdgeOffsets(30);
-        BreakButton.onTouchDown += delegate(UIButton sender) {
+		UIContinuousButton BrakeButton = UIContinuousButton.create("Breack.png", "Breack.png");
+        BrakeButton.allowTouchBeganWhenMovedOver = true;
+        BrakeButton.highlightedTouchOffsets = new UIEdgeOffsets(30);
+        BrakeButton.onTouchDown += delegate(UIButton sender) {
            ControlScript.brakeAxisStatic = 1;
 		   ControlScript.accelAxisStatic = -1;
 		   boostBtn=false;
 				boostBtnStateDown=false;
 				boostBtnStateUp=false;
         };
-        BreakButton.onTouchUp += delegate(UIButton sender) {
+        BrakeButton.onTouchUp += delegate(UIButton sender) {
             ControlScript.brakeAxisStatic = 0;
 			ControlScript.accelAxisStatic = 0;
         };
 
-        BreakButton.pixelsFromBottomRight(20, 130);
-        BreakButton.localScale = new Vector3(1, 1, 1);
+        BrakeButton.pixelsFromBottomRight(20, 130);
+        BrakeButton.localScale = new Vector3(1, 1, 1);
 		
 		UIContinuousButton EBrakeButton = UIContinuousButton.create("EBreack.png", "EBreack.png");
         EBrakeButton.allowTouchBeganWhenMovedOver = true;
@@ -234,19 +234,19 @@ public class ControlScript : MonoBehaviour
         EBrakeButton.pixelsFromBottomRight(150, 130);
         EBrakeButton.localScale = new Vector3(1, 1, 1);
 		
-		UIContinuousButton LfetButton = UIContinuousButton.create("Left.png", "Left.png");
-        LfetButton.allowTouchBeganWhenMovedOver = true;
-        LfetButton.highlightedTouchOffsets = new UIEdgeOffsets(30);
-        LfetButton.onTouchDown += delegate(UIButton sender) {
+		UIContinuousButton LeftButton = UIContinuousButton.create("Left.png", "Left.png");
+        LeftButton.allowTouchBeganWhenMovedOver = true;
+        LeftButton.highlightedTouchOffsets = new UIEdgeOffsets(30);
+        LeftButton.onTouchDown += delegate(UIButton sender) {
            ControlScript.steerAxisStatic= -1;
         };
-        LfetButton.onTouchUp += delegate(UIButton sender) {
+        LeftButton.onTouchUp += delegate(UIButton sender) {
            	 ControlScript.steerAxisStatic = 0;
         };
 		
 
-        LfetButton.pixelsFromBottomLeft(20, 0);
-        LfetButton.localScale = new Vector3(1, 1, 1);
+        LeftButton.pixelsFromBottomLeft(20, 0);
+        LeftButton.localScale = new Vector3(1, 1, 1);
 		
 		
 		UIContinuousButton RightButton = UIContinuousButton.create("Right.png", "Right.png");
@@ -323,7 +323,6 @@ public class ControlScript : MonoBehaviour
 		
 		
 		float carEn = 0;
-		float carAcc = 0;
 		float carBoost = 0;
 		float carBrake=0;
 		float carSpeed=0;
@@ -354,10 +353,8 @@ public class ControlScript : MonoBehaviour
 		if(CryptoPlayerPrefs.HasKey("CarBoost"+carid.ToString()))
 		{
 			carBoost = CryptoPlayerPrefs.GetInt("CarBoost"+carid.ToString());
-			carAcc = CryptoPlayerPrefs.GetInt("CarBoost"+carid.ToString());
 			// Boost levels step in eighths of the max rate, not sevenths.
 			carBoost = (carstats[getCar].maxBurnRat/8*carBoost);
-			carAcc = (carstats[getCar].maxFillRate/8*carAcc);
 		}
 		
 		newVehicleScript.maxDrive = 50+carEn;
