@@ -29,7 +29,7 @@ public class CarWheelScript : MonoBehaviour {
 	private int tireMarkQuality;
 	private float poppedRadius;
 	private Vector3 normDir;
-	private Vector3 normQuat;
+	private Vector3 sideDir;
 	private SparkScript sparkScr;
 	private bool wasGrounded;
 	private float airTime;
@@ -67,7 +67,7 @@ public class CarWheelScript : MonoBehaviour {
 	
 	private WheelEnhance wideColWheelEnhance;
 	private WheelEnhance vertColWheelEnhance;
-	private MeshFilter curTireMeshFilter = new MeshFilter();
+	private MeshFilter curTireMeshFilter;
 	
 	void Awake () {
 		// Rest yaw offset between the wheel and its parent, captured once so steering can later be
@@ -114,7 +114,7 @@ public class CarWheelScript : MonoBehaviour {
 			airTime = airTime + fixedDelta;
 		else
 			airTime = 0;
-		WheelHit hit = new WheelHit();
+		WheelHit hit;
 		wheelCol.GetGroundHit(out hit);
 		
 		forwardSkid = 0;
@@ -170,7 +170,7 @@ public class CarWheelScript : MonoBehaviour {
 				// In the air a driven wheel spins with the throttle unless the current spin is
 				// already larger; on a manual box the sign follows the gear so reverse spins
 				// backwards.
-				wheelLerp = Mathf.Abs(carScript.accelConstant) > Mathf.Abs(wheelLerp) ? carScript.accelConstant * (carScript.autoShift ? 1 : Mathf.Sign((float) carScript.gear)) : wheelLerp;
+				wheelLerp = Mathf.Abs(carScript.accelConstant) > Mathf.Abs(wheelLerp) ? carScript.accelConstant * (carScript.autoShift ? 1 : Mathf.Sign(carScript.gear)) : wheelLerp;
 				wheelLerpAmount = 0.5f;
 			}
 		}
@@ -218,7 +218,7 @@ public class CarWheelScript : MonoBehaviour {
 		// combined skid is not doubled. Example: sideways 4 with no forward skid gives a target of
 		// 0.2.
 		if(Mathf.Abs(hit.sidewaysSlip) > 1 || forwardSkid > 0)
-			slip = Mathf.Lerp(slip, Mathf.Clamp(Mathf.Abs(hit.sidewaysSlip), 0, 10) * (0.05f - 0.025f * Mathf.Abs(System.Math.Sign(forwardSkid))) + forwardSkid * (0.05f - 0.025f * Mathf.Abs(System.Math.Sign((int) Mathf.RoundToInt(hit.sidewaysSlip)))), 0.1f * fixedDelta);
+			slip = Mathf.Lerp(slip, Mathf.Clamp(Mathf.Abs(hit.sidewaysSlip), 0, 10) * (0.05f - 0.025f * Mathf.Abs(System.Math.Sign(forwardSkid))) + forwardSkid * (0.05f - 0.025f * Mathf.Abs(System.Math.Sign(Mathf.RoundToInt(hit.sidewaysSlip)))), 0.1f * fixedDelta);
 		else
 			slip = Mathf.Lerp(slip, 0, 0.1f * fixedDelta);
 		
@@ -274,18 +274,18 @@ public class CarWheelScript : MonoBehaviour {
 				tireCol = new List<Color>();
 				// Mark sides lie perpendicular to the travel direction, rotated 90 degrees about
 				// the ground normal, in the mark's local space.
-				normQuat = curMark.InverseTransformDirection(Quaternion.AngleAxis(90, hit.normal) * normDir.normalized).normalized;
+				sideDir = curMark.InverseTransformDirection(Quaternion.AngleAxis(90, hit.normal) * normDir.normalized).normalized;
 				// Each step adds a left and right vertex lifted 0.02 off the surface to avoid
 				// z-fighting.
-				tireVerts.Add(carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + hit.normal * 0.02f) + normQuat * width * dirDot);
-				tireVerts.Add(carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + hit.normal * 0.02f) + normQuat * -width * dirDot);
+				tireVerts.Add(carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + hit.normal * 0.02f) + sideDir * width * dirDot);
+				tireVerts.Add(carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + hit.normal * 0.02f) + sideDir * -width * dirDot);
 				tireuv.Add(new Vector2(0,0));
 				tireuv.Add(new Vector2(1,1));
 				tireCol.Add(new Color(255, 255, 255, slip));
 				tireCol.Add(new Color(255, 255, 255, slip));
 				curuv = true;
 			}else{
-				normQuat = curMark.InverseTransformDirection(Quaternion.AngleAxis(90, hit.normal) * normDir.normalized).normalized;
+				sideDir = curMark.InverseTransformDirection(Quaternion.AngleAxis(90, hit.normal) * normDir.normalized).normalized;
 				// Changing between tyre and rim ends the current mark so a mark never mixes the
 				// two materials and clips.
 				if((popped && screech.clip != rimScrape) || (!popped && screech.clip == rimScrape))
@@ -300,8 +300,8 @@ public class CarWheelScript : MonoBehaviour {
 				tireTris = new List<int>(tireMesh.triangles);
 				tireuv = new List<Vector2>(tireMesh.uv);
 				tireCol = new List<Color>(tireMesh.colors);
-				tireVerts.Add(carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + hit.normal * 0.02f) + normQuat * width * dirDot);
-				tireVerts.Add(carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + hit.normal * 0.02f) + normQuat * -width * dirDot);
+				tireVerts.Add(carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + hit.normal * 0.02f) + sideDir * width * dirDot);
+				tireVerts.Add(carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + hit.normal * 0.02f) + sideDir * -width * dirDot);
 				// Two triangles join the previous vertex pair to the new pair, forming one quad
 				// per step.
 				tireTris.Add(tireVerts.Count - 2);
@@ -328,8 +328,7 @@ public class CarWheelScript : MonoBehaviour {
 					fading = true;
 				}
 				if(fading){
-					Color col = new Color();
-					col = tireCol[alphaLength];
+					Color col = tireCol[alphaLength];
 					// alphaLength marks where the faded tail starts and moves forward by one
 					// vertex pair as old triangles are dropped.
 					tireCol[alphaLength] = new Color(255, 255, 255, Mathf.Min(0f, col.a));
@@ -391,7 +390,7 @@ public class CarWheelScript : MonoBehaviour {
 			if(tireVerts.Count > 0){
 				tireMesh.vertices = tireVerts.ToArray();
 				// Triangles are only assigned when the index count is a whole number of triangles.
-				if(tireTris.ToArray().Length % 3 == 0) 
+				if(tireTris.Count % 3 == 0)
 					tireMesh.triangles = tireTris.ToArray();
 				tireMesh.uv = tireuv.ToArray();
 				tireMesh.colors = tireCol.ToArray();
@@ -404,8 +403,8 @@ public class CarWheelScript : MonoBehaviour {
 		if(skidding && skidTimer > 0 && tireVerts.Count > 2 && wheelCol.isGrounded && curMark){
 			
 			tireMesh = curTireMeshFilter.mesh;
-			tireVerts[tireVerts.Count - 2] = carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + normDir * 0.02f * fixedDelta + hit.normal * 0.02f) + normQuat * width * dirDot;
-			tireVerts[tireVerts.Count - 1] = carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + normDir * 0.02f * fixedDelta + hit.normal * 0.02f) + normQuat * -width * dirDot;
+			tireVerts[tireVerts.Count - 2] = carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + normDir * 0.02f * fixedDelta + hit.normal * 0.02f) + sideDir * width * dirDot;
+			tireVerts[tireVerts.Count - 1] = carScript.otherVelocity * 0.01f * fixedDelta + curMark.InverseTransformPoint(hit.point + normDir * 0.02f * fixedDelta + hit.normal * 0.02f) + sideDir * -width * dirDot;
 			tireMesh.vertices = tireVerts.ToArray();
 			tireMesh.RecalculateNormals();
 			tireMesh.RecalculateBounds();
@@ -457,9 +456,9 @@ public class CarWheelScript : MonoBehaviour {
 		// Camber is reapplied every frame as the X angle, keeping the steer and spin angles.
 		transform.localEulerAngles = new Vector3(wheelScript.camber, transform.localEulerAngles.y, transform.localEulerAngles.z);
 		
-		RaycastHit hitWheel = new RaycastHit();
+		RaycastHit hitWheel;
 		Ray wheelRay = new Ray();
-		WheelHit wheelHit = new WheelHit();
+		WheelHit wheelHit;
 		wheelRay.origin = wheelCol.transform.position;
 		wheelRay.direction = -wheelCol.transform.up;
 		if(wheelCol.GetGroundHit(out wheelHit)){
@@ -512,8 +511,8 @@ public class CarWheelScript : MonoBehaviour {
 		if(wheelScript.wideCol && wheelScript.vertCol){
 			wheelScript.wideCol.transform.localPosition = new Vector3(wheelScript.wideCol.transform.localPosition.x, transform.localPosition.y, wheelScript.wideCol.transform.localPosition.z);
 			// The vertical collider is offset by half its height along the cambered up axis,
-			// converting degrees to radians with 0.01745329.
-			wheelScript.vertCol.transform.localPosition = new Vector3(transform.localPosition.x - Mathf.Sin(wheelScript.camber * 0.01745329f) * (wheelScript.vertCol.height * 0.5f), transform.localPosition.y + Mathf.Cos(wheelScript.camber * 0.01745329f) * (wheelScript.vertCol.height * 0.5f), wheelScript.vertCol.transform.localPosition.z);
+			// converting degrees to radians.
+			wheelScript.vertCol.transform.localPosition = new Vector3(transform.localPosition.x - Mathf.Sin(wheelScript.camber * Mathf.Deg2Rad) * (wheelScript.vertCol.height * 0.5f), transform.localPosition.y + Mathf.Cos(wheelScript.camber * Mathf.Deg2Rad) * (wheelScript.vertCol.height * 0.5f), wheelScript.vertCol.transform.localPosition.z);
 		}
 		// Landing sound plays only on the first grounded frame after more than 50 units of
 		// airtime.
