@@ -69,7 +69,7 @@ public class HUDScript : MonoBehaviour {
 	public GameObject comboostText;
 
 	private float distUnit;
-	private string distUnit2;
+	private string distUnitName;
 
 	private float speedUnit;
 
@@ -121,7 +121,7 @@ public class HUDScript : MonoBehaviour {
 		// Game distances are taken as metres. 1.094 converts them to yards, so a 100 m jump shows
 		// as 109 yds.
 		distUnit = ControlScript.metricUnits ? 1f : 1.094f;
-		distUnit2 = ControlScript.metricUnits ? " m" : " yds";
+		distUnitName = ControlScript.metricUnits ? " m" : " yds";
 	
 		// Converts speed in units per second to km/h (about 3.6) or mph (2.237). For example, 20
 		// units/s shows as 72 or 45.
@@ -141,10 +141,9 @@ public class HUDScript : MonoBehaviour {
 	// Update is called once per frame
 	private void Update () {
 
-		// Screens smaller than 1920x1080 raise the ratio, up to 2x, so the text shadow offsets
+		// Screens narrower than 1920 raise the ratio, up to 2x, so the text shadow offsets
 		// stay visible at low resolution.
 		float hRatio = Mathf.Clamp(1920f / Screen.width, 1f, 2f);
-		float vRatio = Mathf.Clamp(1080f / Screen.height, 1f, 2f);
 
 		// stuntTimer counts down from 100 at 0.02 per delta unit, so it takes 5000 delta units to
 		// reach zero and start sliding the stunt text away.
@@ -286,7 +285,7 @@ public class HUDScript : MonoBehaviour {
 				stuntTextPrev = stuntScore.GetComponent<TextMesh>().text;
 			}
 				// A jump shows whichever is larger, the air distance or the height.
-				stuntScore.GetComponent<TextMesh>().text = stuntIndicate + (stuntIndicate == "Drift: " ? Mathf.Round(targetScript.driftDist * distUnit).ToString("n0") + distUnit2 : Mathf.Round(Mathf.Max(targetScript.airDistance, targetScript.airHeight) * distUnit).ToString("n0") + distUnit2);
+				stuntScore.GetComponent<TextMesh>().text = stuntIndicate + (stuntIndicate == "Drift: " ? Mathf.Round(targetScript.driftDist * distUnit).ToString("n0") + distUnitName : Mathf.Round(Mathf.Max(targetScript.airDistance, targetScript.airHeight) * distUnit).ToString("n0") + distUnitName);
 
 		}else if(targetScript.crashing && stuntIndicate == "Jump: "){
 			stuntScore.GetComponent<TextMesh>().text = "Crashed";
