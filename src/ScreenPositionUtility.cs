@@ -7,10 +7,7 @@ public class ScreenPositionUtility : MonoBehaviour {
 	/// </summary>
 	public static Vector2 NormalViewPos(Vector2 pos)
 	{
-		Vector2 vec2 = new Vector2();
-		vec2 = new Vector2(pos.x * Screen.width, pos.y * Screen.height);
-		
-		return vec2;
+		return new Vector2(pos.x * Screen.width, pos.y * Screen.height);
 	}
 	
 }

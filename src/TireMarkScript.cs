@@ -37,7 +37,6 @@ public class TireMarkScript : MonoBehaviour {
 		}
 		if(timer <= 0){
 			alph = 0;
-			col = new Color[colMesh.mesh.colors.Length];
 			col = colMesh.mesh.colors;
 			for(int i = 0; i < col.Length; i ++){
 				// Fades by at least 0.002 per frame. alph ends up as the largest remaining alpha,
