@@ -132,7 +132,7 @@ public class GameManager : MonoBehaviour {
 		
 	}
 	
-	//Orginal ( assign by random )
+	//Original ( assign by random )
 	public void MissionStart(Transform startPoint) {
 		
 		// Random delivery: any destination, with 0.06 seconds per unit of straight-line distance

@@ -7,7 +7,7 @@ using System.Collections;
 /// </summary>
 public class StartPointDetails : MonoBehaviour {
 
-	//Restaurant Detils
+	//Restaurant Details
 	public tk2dSprite restaurantNames;
 	
 	//Mission Details
